@@ -1,6 +1,9 @@
 using UnityEngine;
 using System;
 
+// The player car's state.
+public enum action { onTrack, jumping, falling, dying, auto }
+
 [Serializable]
 public class CoasterCar : MonoBehaviour {
 

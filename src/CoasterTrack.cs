@@ -1,6 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 
+public enum CoasterTrackType { }
+
 /// <summary>
 /// Builds the rail mesh, the enemy-car trigger strip, the sleepers and, on non-circuit tracks, a
 /// separate collider strip, all from the Bezier nodes.

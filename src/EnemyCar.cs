@@ -127,6 +127,7 @@ public class EnemyCar : MonoBehaviour {
 				UpdateFalling();
 				break;
 			case action.dying:
+				UpdateDying();
 				break;
 			case action.landing:
 				break;

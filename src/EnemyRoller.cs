@@ -23,9 +23,9 @@ public class EnemyRoller : MonoBehaviour {
 		// backwards.
 		transform.Rotate(0, 0, deltaTime*enemyCar.speed*rotateSpeed);
 
-		// The gradient only pushes while the car does no other action, and the speed is then
+		// The gradient only pushes while the car is on its track, and the speed is then
 		// clamped to -25..25.
-		if (trackGravity != 0 && (int)enemyCar.currentAction == (int)EnemyCar.Action.None) {
+		if (trackGravity != 0 && (int)enemyCar.currentAction == (int)EnemyCar.action.onTrack) {
 			float slope = enemyCar.track.GetTangent(enemyCar.bezierTime, enemyCar.currentNode).normalized.y;
 			enemyCar.speed += slope*deltaTime*trackGravity;
 			

@@ -68,7 +68,7 @@ public class ReachFinish : MonoBehaviour {
 			
 			// The braking sound plays only if the player is steering and the car was not already
 			// braking.
-			if(playerCar.currentAction == CoasterCar.action.controlled)
+			if(playerCar.currentAction == action.onTrack)
 			{
 				if(playerCar.braking == false)
 				{
