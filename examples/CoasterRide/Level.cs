@@ -40,17 +40,21 @@ public static class Level {
 		go.SetActive(false);
 		CoasterTrack track = go.AddComponent<CoasterTrack>();
 		track.circuit = circuit;
-		track.smoothScale = 0.3f;
 		track.trackMaterial = new Material();
 		track.Sleeper = Host.Prefab("Sleeper").transform;
+		Nodes(track, points);
+		go.SetActive(true);
+		return track;
+	}
+
+	public static void Nodes(Bezier track, params Vector3[] points){
+		track.smoothScale = 0.3f;
 		track.nodes = new Node[points.Length];
 		for (int i = 0; i < points.Length; i++){
-			GameObject node = Make("Node" + i, points[i], go);
+			GameObject node = Make("Node" + i, points[i], track.gameObject);
 			track.nodes[i] = node.AddComponent<CoasterNode>();
 			track.nodes[i].controlPoints = new Transform[] { Make("In", points[i], node).transform, Make("Out", points[i], node).transform };
 		}
-		go.SetActive(true);
-		return track;
 	}
 
 	// The height of the track at x, as the host sees where the car comes down; none where the
