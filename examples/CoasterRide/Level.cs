@@ -75,7 +75,8 @@ public static class Level {
 		return best.y;
 	}
 
-	static GameObject Button(string name, Vector3 local, GameObject parent){
+	// A clickable button at a place in its parent, with its ButtonText.
+	public static GameObject Button(string name, Vector3 local, GameObject parent){
 		GameObject button = Make(name, parent.transform.position, parent);
 		button.transform.localPosition = local;
 		button.transform.localScale = new Vector3(1.5f, 0.8f, 0.2f);
