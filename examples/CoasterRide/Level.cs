@@ -97,15 +97,8 @@ public static class Level {
 		return screen;
 	}
 
-	public static void Build(){
-		CoasterTrack track = Track("Track", false, new Vector3(0, 10, 0), new Vector3(25, 9, 0), new Vector3(50, 12, 0),
-			new Vector3(80, 5, 0), new Vector3(110, 7, 0), new Vector3(140, 6, 0), new Vector3(160, 6, 0));
-
-		GameObject camera = Make("Main Camera", new Vector3(0, 12, -15));
-		camera.tag = "MainCamera";
-		camera.AddComponent<Camera>();
-		camera.AddComponent<CameraControl>();
-
+	// The player car, with its riders, smoke, sounds and sparks.
+	public static CoasterCar Car(){
 		GameObject car = Make("CoasterCar", Vector3.zero);
 		car.tag = "Player";
 		Rigidbody body = car.AddComponent<Rigidbody>();
@@ -130,6 +123,19 @@ public static class Level {
 		coasterCar.cartHit2Audio = Sound("CartHit2");
 		coasterCar.sparks = Host.Prefab("Sparks");
 		coasterCar.sparks.AddComponent<Sparks>();
+		return coasterCar;
+	}
+
+	public static void Build(){
+		CoasterTrack track = Track("Track", false, new Vector3(0, 10, 0), new Vector3(25, 9, 0), new Vector3(50, 12, 0),
+			new Vector3(80, 5, 0), new Vector3(110, 7, 0), new Vector3(140, 6, 0), new Vector3(160, 6, 0));
+
+		GameObject camera = Make("Main Camera", new Vector3(0, 12, -15));
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		camera.AddComponent<CameraControl>();
+
+		Car();
 
 		GameObject midPoint = Host.Prefab("MidPoint");
 		MidPoint marker = midPoint.AddComponent<MidPoint>();
