@@ -17,7 +17,11 @@ namespace UnityEngine
 		// Takes effect at the end of the frame.
 		public static void LoadLevel(int index) { Host.RequestLoad(index); }
 
-		public static void LoadLevel(string name) { Host.RequestLoad(Host.sceneNames.IndexOf(name)); }
+		public static void LoadLevel(string name)
+		{
+			if (Host.sceneNames.Contains(name)) Host.RequestLoad(Host.sceneNames.IndexOf(name));
+			else Debug.LogError("Level '" + name + "' is not in the build settings");
+		}
 
 		public static void Quit() { Host.quit = true; }
 	}

@@ -13,7 +13,6 @@ namespace UnityEngine
 		[NonSerialized] Transform parentTransform;
 
 		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
-		public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
 		public Vector3 localScale { get { return localScl; } set { localScl = value; } }
 		public Vector3 lossyScale { get { return parentTransform == null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl); } }
 
@@ -75,6 +74,5 @@ namespace UnityEngine
 		public Transform FindChild(string name) { return children.Find(c => c.name == name); }
 		public Transform GetChild(int index) { return children[index]; }
 		public int GetChildCount() { return children.Count; }
-		public int childCount { get { return children.Count; } }
 	}
 }

@@ -54,14 +54,14 @@ public class LevelsMenuTests {
 		}).ToArray();
 	}
 
-	// Opened from the main menu, or after a level that had not been reached before was cleared.
-	void Open(int highestLevel, bool newLevel = false){
+	// Opened from the main menu, or after a level was cleared.
+	void Open(int highestLevel, int clearedLevel = 0, bool newLevel = false){
 		Host.Reset();
 		SaveLoad.SetHighestLevel(highestLevel);
-		if (newLevel){
+		if (clearedLevel > 0){
 			PassToLevelMenu info = new GameObject("LevelInfo").AddComponent<PassToLevelMenu>();
-			info.currentLevel = highestLevel;
-			info.newLevelReached = true;
+			info.currentLevel = clearedLevel;
+			info.newLevelReached = newLevel;
 		}
 		foreach (string scene in new string[] { "MainMenu", "Cave 1", "Cave 2", "Cave 3", "Cave 4" }) Host.AddScene(scene, () => { });
 		Host.AddScene("LevelsMenu", Build);
@@ -108,7 +108,7 @@ public class LevelsMenuTests {
 
 	[Fact]
 	public void AfterANewLevelItGrowsInItsTrackAppearsAndThePointerMovesToIt(){
-		Open(3, true);
+		Open(3, 3, true);
 		Assert.Null(GameObject.Find("LevelInfo"));
 		Assert.False(menu.levels[3].gameObject.activeSelf || menu.track.nodes[2].gameObject.activeSelf);
 		Assert.Equal(Place(2), menu.mapPointer.transform.position);
@@ -138,5 +138,13 @@ public class LevelsMenuTests {
 		Assert.NotSame(white, last.transform.FindChild("Sphere").renderer.sharedMaterial);
 		last.ChangeToBlue();
 		Assert.Same(blue, last.transform.FindChild("Sphere").renderer.material);
+	}
+
+	[Fact]
+	public void AfterTheLastLevelTheFocusStaysOnIt(){
+		Open(SaveLoad.numberOfLevels, SaveLoad.numberOfLevels);
+		Host.Run(3);
+		Assert.Equal(Place(12), menu.mapPointer.transform.position);
+		Assert.Equal((Place(12).x + 0) / 2, menu.transform.position.x, 3);
 	}
 }

@@ -98,7 +98,7 @@ public class RideTests {
 	}
 
 	[Fact]
-	public void LandingIsIgnoredOnTheTrackAndAJumpFloorsItsRiseWhileHeld(){
+	public void LandingIsIgnoredOnTheTrackAJumpFloorsItsRiseWhileHeldAndHittingTheTrackSideDropsIt(){
 		CoasterCar car = Play.Started();
 		Vector3 position = car.transform.position;
 		Host.Trigger(car.gameObject, Track.gameObject);
@@ -109,7 +109,12 @@ public class RideTests {
 		Host.Run(0.25f);
 		Assert.Equal(action.jumping, car.currentAction);
 		Assert.True(car.rigidbody.velocity.y >= 0);
-		Host.Run(0.1f);
+		GameObject side = Track.transform.FindChild("ColliderBelowTrack").gameObject;
+		Host.CollisionEnter(car.gameObject, side);
 		Assert.Equal(action.falling, car.currentAction);
+		Assert.False(car.rigidbody.detectCollisions);
+		Assert.NotNull(GameObject.Find("CartHit2(Clone)"));
+		Host.CollisionExit(car.gameObject, side);
+		Assert.True(car.rigidbody.detectCollisions);
 	}
 }
