@@ -9,6 +9,7 @@ public static class Program {
 
 	public static void Main(){
 		Host.Reset("CoasterRide.prefs");
+		Console.WriteLine("Saved before this run: highest level {0}", SaveLoad.GetHighestLevel());
 		Level.Register();
 		SaveLoad.LoadLevel(1);
 		Host.Step();
@@ -45,8 +46,9 @@ public static class Program {
 				}
 				else if (jumpTime > 0 && time > jumpTime + 0.2f) Host.Release(KeyCode.Return);
 			}
-			if (car.currentAction == action.falling && position.y <= Level.TrackY(car.track ?? GameObject.Find("Track").GetComponent<CoasterTrack>(), position.x) + 0.2f){
-				Host.Trigger(car.gameObject, GameObject.Find("Track"));
+			GameObject track = GameObject.Find("Track");
+			if (car.currentAction == action.falling && position.y <= Level.TrackY(track.GetComponent<CoasterTrack>(), position.x) + 0.2f){
+				Host.Trigger(car.gameObject, track);
 			}
 			GameObject finish = GameObject.Find("ReachFinish");
 			if (!cleared && finish != null && position.x >= finish.transform.position.x){
