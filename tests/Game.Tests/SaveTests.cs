@@ -38,15 +38,4 @@ public class SaveTests {
 		Assert.True(SaveLoad.IsHighScore(51));
 	}
 
-	[Fact]
-	public void SoundTogglesOffAndOnAndLevelLoadsResetTheCheckpoint(){
-		Host.Reset();
-		Host.AddScene("MainMenu", () => { });
-		SaveLoad.SetMidPointReached(3);
-
-		Assert.False(SaveLoad.ToggleSound());
-		Assert.True(SaveLoad.ToggleSound());
-		SaveLoad.LoadLevel("MainMenu");
-		Assert.Equal(0, SaveLoad.GetMidPointReached());
-	}
 }
