@@ -37,5 +37,4 @@ public class SaveTests {
 		Assert.Equal(50, SaveLoad.GetHighScore());
 		Assert.True(SaveLoad.IsHighScore(51));
 	}
-
 }
