@@ -75,6 +75,14 @@ public static class Level {
 		return best.y;
 	}
 
+	// The camera tagged MainCamera, that Camera.main finds.
+	public static GameObject MainCamera(Vector3 position){
+		GameObject camera = Make("Main Camera", position);
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		return camera;
+	}
+
 	// A clickable button at a place in its parent, with its ButtonText.
 	public static GameObject Button(string name, Vector3 local, GameObject parent){
 		GameObject button = Make(name, parent.transform.position, parent);
@@ -130,9 +138,7 @@ public static class Level {
 		CoasterTrack track = Track("Track", false, new Vector3(0, 10, 0), new Vector3(25, 9, 0), new Vector3(50, 12, 0),
 			new Vector3(80, 5, 0), new Vector3(110, 7, 0), new Vector3(140, 6, 0), new Vector3(160, 6, 0));
 
-		GameObject camera = Make("Main Camera", new Vector3(0, 12, -15));
-		camera.tag = "MainCamera";
-		camera.AddComponent<Camera>();
+		GameObject camera = MainCamera(new Vector3(0, 12, -15));
 		camera.AddComponent<CameraControl>();
 
 		Car();

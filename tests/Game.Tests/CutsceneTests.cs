@@ -83,9 +83,7 @@ public class CutsceneTests {
 	[Fact]
 	public void CamerasLookAndSwitchTheTutorialSlidesAwayAndObjectsRiseAsTheScreenFadesIn(){
 		Host.Reset();
-		GameObject main = Level.Make("Main Camera", new Vector3(0, 0, -10));
-		main.tag = "MainCamera";
-		main.AddComponent<Camera>();
+		GameObject main = Level.MainCamera(new Vector3(0, 0, -10));
 		GameObject target = Level.Make("Target", new Vector3(5, 5, 5));
 		GameObject look = Level.Make("LookAt", Vector3.zero);
 		look.AddComponent<CutsceneLookAt>().target = target;

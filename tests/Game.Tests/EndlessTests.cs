@@ -8,19 +8,12 @@ public class EndlessTests {
 	GameOver gameOver;
 	CoasterTrack[] pieces;
 
-	static GameObject Camera(){
-		GameObject camera = Level.Make("Main Camera", new Vector3(0, 0, -10));
-		camera.tag = "MainCamera";
-		camera.AddComponent<Camera>();
-		return camera;
-	}
-
 	static Transform Prefab(string name){
 		return Host.Prefab(name).transform;
 	}
 
 	void Build(bool car, int level){
-		Camera().AddComponent<CameraControl>();
+		Level.MainCamera(new Vector3(0, 0, -10)).AddComponent<CameraControl>();
 		CoasterTrack start = Level.Track("StartTrack", false, new Vector3(0, 10, 0), new Vector3(20, 10, 0), new Vector3(40, 10, 0));
 		GameObject player = Level.Make("Player", new Vector3(0, 10, 0));
 		player.tag = "Player";
@@ -75,7 +68,7 @@ public class EndlessTests {
 		Host.AddScene("MainMenu", () => { });
 		Host.AddScene("Generating", () => Build(car, level));
 		Host.AddScene("GeneratingSummary", () => {
-			Camera();
+			Level.MainCamera(new Vector3(0, 0, -10));
 			Level.Make("Summary", Vector3.zero).AddComponent<GeneratingSummary>();
 			Level.Make("Title", Vector3.zero).AddComponent<ObjectMove>();
 		});

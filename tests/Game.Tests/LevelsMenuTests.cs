@@ -8,9 +8,7 @@ public class LevelsMenuTests {
 	Material white = new Material(), blue = new Material();
 
 	void Build(){
-		GameObject camera = Level.Make("Main Camera", new Vector3(0, 0, -23));
-		camera.tag = "MainCamera";
-		camera.AddComponent<Camera>();
+		GameObject camera = Level.MainCamera(new Vector3(0, 0, -23));
 		camera.AddComponent<AudioSource>();
 		menu = camera.AddComponent<LevelsMenu>();
 		menu.tapButton = menu.slideButtons = Level.Clip();

@@ -24,9 +24,7 @@ public class NewMenuTests {
 	}
 
 	void Build(){
-		GameObject camera = Level.Make("Main Camera", new Vector3(0, 0, -10));
-		camera.tag = "MainCamera";
-		camera.AddComponent<Camera>();
+		GameObject camera = Level.MainCamera(new Vector3(0, 0, -10));
 		camera.AddComponent<AudioSource>();
 		menu = camera.AddComponent<NewMenu>();
 		menu.slideButtons = menu.tapButton = menu.tapButton2 = Level.Clip();
