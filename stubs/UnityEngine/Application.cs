@@ -23,7 +23,12 @@ namespace UnityEngine
 			else Debug.LogError("Level '" + name + "' is not in the build settings");
 		}
 
-		public static void Quit() { Host.quit = true; }
+		// The engine writes the prefs on quitting.
+		public static void Quit()
+		{
+			PlayerPrefs.Save();
+			Host.quit = true;
+		}
 	}
 
 	public static class Time

@@ -225,6 +225,7 @@ namespace UnityEngine
 
 		static void DestroyNow(Object obj)
 		{
+			if (obj.destroyed) return;
 			GameObject go = obj as GameObject;
 			if (go == null) {
 				obj.destroyed = true;

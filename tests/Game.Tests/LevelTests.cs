@@ -187,6 +187,10 @@ public class LevelTests {
 	[Fact]
 	public void RetryReloadsTheLevelAndEndGameLoadsTheMainMenu(){
 		CoasterCar car = Play.Started();
+		Host.Hold(KeyCode.Space);
+		Host.Step();
+		Host.Release(KeyCode.Space);
+		Assert.NotNull(GameObject.Find("CartBrake(Clone)"));
 		Host.Hold(KeyCode.Escape);
 		Host.Step();
 		Host.Release(KeyCode.Escape);
@@ -196,7 +200,8 @@ public class LevelTests {
 		Assert.Equal(1, Application.loadedLevel);
 		Assert.Equal(1, Time.timeScale);
 
-		Host.Step();
+		// The brake sound's timed Destroy falls due after the reload removed it.
+		Host.Run(0.6f);
 		Host.Hold(KeyCode.Escape);
 		Host.Step();
 		Host.Click(GameObject.Find("EndGame"));

@@ -17,7 +17,7 @@ public class SaveTests {
 		SaveLoad.IsHighScore(120);
 		SaveLoad.ToggleSound();
 		SaveLoad.SetQuality(1);
-		PlayerPrefs.Save();
+		Application.Quit();
 		Host.Reset(file);
 
 		Assert.Equal(4, SaveLoad.GetHighestLevel());
