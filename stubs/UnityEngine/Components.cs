@@ -65,7 +65,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point;
 		public float distance;
 
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
@@ -85,7 +84,7 @@ namespace UnityEngine
 					Vector3 min, max;
 					c.Bounds(out min, out max);
 					float d;
-					if (Enters(ray, min, max, out d) && d < hit.distance) hit = new RaycastHit { collider = c, distance = d, point = ray.origin + ray.direction * d };
+					if (Enters(ray, min, max, out d) && d < hit.distance) hit = new RaycastHit { collider = c, distance = d };
 				}
 			return hit.collider != null;
 		}
@@ -193,9 +192,7 @@ namespace UnityEngine
 
 	public class Texture2D : Object
 	{
-		public int width, height;
-
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public Texture2D(int width, int height) { }
 	}
 
 	public class GUITexture : Behaviour
@@ -258,12 +255,10 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float pitch = 1;
 		public float volume = 1;
-		[NonSerialized] bool playing;
-
-		public bool isPlaying { get { return playing; } }
-		public void Play() { playing = true; }
-		public void Pause() { playing = false; }
-		public void Stop() { playing = false; }
+		// Plays nothing: there is no sound device.
+		public void Play() { }
+		public void Pause() { }
+		public void Stop() { }
 
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { PlayClipAtPoint(clip, position, 1); }
 

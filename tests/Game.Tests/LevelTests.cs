@@ -75,6 +75,8 @@ public class LevelTests {
 	public void FinishSavesTheLevelBrakesShowsTheClearGuiAndContinueRunsOnSlowly(){
 		CoasterCar car = Play.Started();
 		GameObject finish = GameObject.Find("ReachFinish");
+		// At the top of the downhill from node 2, where the car can reach the limits that Continue sets.
+		finish.transform.position = Node(2);
 		Play.Until(() => car.transform.position.x >= finish.transform.position.x);
 		Host.Trigger(finish, car.gameObject);
 
@@ -88,8 +90,10 @@ public class LevelTests {
 		Host.Step();
 		Assert.Null(GameObject.Find("LevelClearGui"));
 		Assert.Null(GameObject.Find("ReachFinish"));
+		Host.Step();
+		Assert.Equal(10, car.speed);
 		Host.Run(1);
-		Assert.InRange(car.speed, 10, 12);
+		Assert.Equal(12, car.speed);
 
 		Application.LoadLevel(0);
 		Host.Step();

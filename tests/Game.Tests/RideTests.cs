@@ -59,11 +59,14 @@ public class RideTests {
 		Assert.Equal(action.falling, car.currentAction);
 
 		Play.Until(() => car.transform.position.y <= Level.TrackY(Track, car.transform.position.x));
+		float x = car.transform.position.x;
 		Host.Trigger(car.gameObject, Track.gameObject);
 		Assert.Equal(action.onTrack, car.currentAction);
 		Assert.Same(Track, car.track);
 		Assert.True(car.rigidbody.isKinematic);
-		Assert.Equal(Level.TrackY(Track, car.transform.position.x), car.transform.position.y, 0);
+		// The nearest of the node's samples to where the car came down: within half a sample's spacing.
+		float halfSample = Track.nodes[car.currentNode].length / Track.NUM_CALC_SEGS / 2;
+		Assert.InRange(car.transform.position.x, x - halfSample, x + halfSample);
 		Assert.NotNull(car.transform.FindChild("Sparks(Clone)"));
 		Assert.True(car.boy.animation.IsPlaying("Land"));
 	}
