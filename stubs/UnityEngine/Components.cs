@@ -110,7 +110,8 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60;
+		// Half the view's height at distance 1, for a 60° field of view.
+		static readonly float tan = Mathf.Sin(30 * Mathf.Deg2Rad) / Mathf.Cos(30 * Mathf.Deg2Rad);
 
 		// The enabled camera tagged MainCamera.
 		public static Camera main
@@ -122,14 +123,14 @@ namespace UnityEngine
 
 		public Ray ScreenPointToRay(Vector3 point)
 		{
-			float tan = Mathf.Sin(fieldOfView * Mathf.Deg2Rad / 2) / Mathf.Cos(fieldOfView * Mathf.Deg2Rad / 2), aspect = (float)Screen.width / Screen.height;
+			float aspect = (float)Screen.width / Screen.height;
 			Vector3 local = new Vector3((2 * point.x / Screen.width - 1) * tan * aspect, (2 * point.y / Screen.height - 1) * tan, 1);
 			return new Ray(transform.position, transform.rotation * local);
 		}
 
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{
-			float tan = Mathf.Sin(fieldOfView * Mathf.Deg2Rad / 2) / Mathf.Cos(fieldOfView * Mathf.Deg2Rad / 2), aspect = (float)Screen.width / Screen.height;
+			float aspect = (float)Screen.width / Screen.height;
 			Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
 			return new Vector3((local.x / (local.z * tan * aspect) + 1) * Screen.width / 2, (local.y / (local.z * tan) + 1) * Screen.height / 2, local.z);
 		}
