@@ -693,8 +693,8 @@ public class CoasterCar : MonoBehaviour {
 		
 		track = null;
 		
-		// Launch velocity is taken from the x Euler angle, whereas on-track rotation only sets z.
-		float angle = transform.eulerAngles.x;
+		// Launch velocity is taken from the slope, the z Euler angle that the track sets.
+		float angle = transform.eulerAngles.z;
 		if (angle > 180f)
 		{
 			angle -= 270;
@@ -707,11 +707,9 @@ public class CoasterCar : MonoBehaviour {
 		
 		speed = speed * Mathf.Sin (angle * Mathf.Deg2Rad);
 		
-		angle = transform.eulerAngles.x;
+		angle = transform.eulerAngles.z;
 		
 		if (angle > 180) angle -= 360;
-		
-		angle *= -1;
 		
 		float yVel = speed* Mathf.Sin (angle*Mathf.Deg2Rad);
 		

@@ -266,9 +266,9 @@ public class EnemyCar : MonoBehaviour {
 		audio.Pause();
 		track = null;
 		
-		// The x rotation is turned into an angle whose sine splits speed into the horizontal
-		// launch component.
-		float angle = transform.eulerAngles.x;
+		// The slope, the z rotation that the track sets, is turned into an angle whose sine splits
+		// speed into the horizontal launch component; a roller's z is its spin, so it leaves flat.
+		float angle = roller ? 0 : transform.eulerAngles.z;
 		if (angle > 180){
 			angle -= 270;
 		}else{
@@ -277,13 +277,12 @@ public class EnemyCar : MonoBehaviour {
 		}
 		speed = speed * Mathf.Sin(angle * Mathf.Deg2Rad);
 		
-		// The angle is re-derived into the signed range -180 to 180 and negated to give the
-		// vertical component.
-		angle = transform.eulerAngles.x;
+		// The angle is re-derived into the signed range -180 to 180 to give the vertical
+		// component.
+		angle = roller ? 0 : transform.eulerAngles.z;
 		if (angle > 180){
 			angle -= 360;
 		}
-		angle *= -1;
 		
 		float yForce = speed * Mathf.Sin(angle * Mathf.Deg2Rad);
 		

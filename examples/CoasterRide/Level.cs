@@ -136,7 +136,7 @@ public static class Level {
 
 	public static void Build(){
 		CoasterTrack track = Track("Track", false, new Vector3(0, 10, 0), new Vector3(25, 9, 0), new Vector3(50, 12, 0),
-			new Vector3(80, 5, 0), new Vector3(110, 7, 0), new Vector3(140, 6, 0), new Vector3(160, 6, 0));
+			new Vector3(80, 5, 0), new Vector3(110, 7, 0), new Vector3(140, 6, 0), new Vector3(160, 3, 0));
 
 		GameObject camera = MainCamera(new Vector3(0, 12, -15));
 		camera.AddComponent<CameraControl>();

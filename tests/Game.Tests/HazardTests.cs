@@ -100,18 +100,20 @@ public class HazardTests {
 		return enemy;
 	}
 
-	static CoasterTrack Straight(){
+	// Straight, unless its end is raised.
+	static CoasterTrack Straight(float endY = 0){
 		Host.Reset();
 		Level.Make("Player", Vector3.zero).tag = "Player";
-		return Level.Track("Track", false, new Vector3(0, 0, 0), new Vector3(10, 0, 0), new Vector3(20, 0, 0));
+		return Level.Track("Track", false, new Vector3(0, 0, 0), new Vector3(10, 0, 0), new Vector3(20, endY, 0));
 	}
 
 	[Theory]
-	[InlineData(EnemyCar.behaviour.fall)]
-	[InlineData(EnemyCar.behaviour.jump)]
-	[InlineData(EnemyCar.behaviour.reverse)]
-	public void EnemyCartRunsItsTrackAndFallsJumpsOrReversesAtTheEnd(EnemyCar.behaviour end){
-		EnemyCar enemy = Enemy(Straight(), 1, 10);
+	[InlineData(EnemyCar.behaviour.fall, 0)]
+	[InlineData(EnemyCar.behaviour.fall, 5)]
+	[InlineData(EnemyCar.behaviour.jump, 0)]
+	[InlineData(EnemyCar.behaviour.reverse, 0)]
+	public void EnemyCartRunsItsTrackAndFallsJumpsOrReversesAtTheEnd(EnemyCar.behaviour end, float endY){
+		EnemyCar enemy = Enemy(Straight(endY), 1, 10);
 		enemy.endTrackBehaviour = end;
 		Host.Step();
 		Assert.True(enemy.rigidbody.isKinematic && enemy.collider.isTrigger);
@@ -127,6 +129,11 @@ public class HazardTests {
 		Assert.Equal(EnemyCar.action.falling, enemy.currentAction);
 		Assert.Null(enemy.track);
 		Assert.False(enemy.rigidbody.isKinematic);
+		if (endY > 0){
+			// Off a rising end it leaves climbing.
+			Assert.True(enemy.rigidbody.velocity.y > 0);
+			return;
+		}
 		Assert.Equal(new Vector3(10, end == EnemyCar.behaviour.jump ? 60 : 0, 0), enemy.rigidbody.velocity);
 	}
 

@@ -30,6 +30,8 @@ public class RideTests {
 		Assert.Equal(action.falling, car.currentAction);
 		Assert.Null(car.track);
 		Assert.False(car.rigidbody.isKinematic);
+		// The track ends downhill, and the car leaves along it.
+		Assert.True(car.transform.eulerAngles.z > 180 && car.rigidbody.velocity.y < 0);
 		float y = car.transform.position.y;
 		Host.Run(0.5f);
 		Assert.True(car.transform.position.y < y - 3);
