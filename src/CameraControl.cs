@@ -16,6 +16,12 @@ public class CameraControl : MonoBehaviour {
 	Vector3 cameraSpeed = new Vector3(5,5,5);
 	Vector3 cameraCatchup = new Vector3(0,0,0);
 	
+	// Until a correction asks for another rotation, the camera holds the default one; set before
+	// any Start, so that a correction asked for in one is kept.
+	void Awake () {
+		cameraToRotation = defaultCameraRotation;
+	}
+	
 	void Start () {
 	}
 	

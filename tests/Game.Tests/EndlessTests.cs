@@ -96,6 +96,8 @@ public class EndlessTests {
 	public void PiecesAreLaidAheadAsTheCarRidesTheLevelAndScoreRiseAndAFallEndsInTheSummary(){
 		Open(true);
 		CoasterCar car = Play.Car;
+		// No correction has turned the camera yet, so it keeps its default rotation.
+		Assert.Equal(Camera.main.GetComponent<CameraControl>().defaultCameraRotation, Camera.main.transform.rotation);
 		Play.Until(() => {
 			Land(car);
 			return car.transform.position.x > 160;
