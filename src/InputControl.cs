@@ -56,8 +56,9 @@ public class InputControl : MonoBehaviour {
 					case "EndGame":
 						//end game
 						hit.transform.FindChild("ButtonText").renderer.enabled = false;
-						// timeScale is global and would stay 0 in the loaded scene if not restored
-						// first.
+						// timeScale and the volume are global and would stay 0 in the loaded scene if
+						// not restored first.
+						AudioListener.volume = (float)SaveLoad.GetVolume();
 						Time.timeScale = 1f;
 						Application.LoadLevel("MainMenu");
 						break;

@@ -212,5 +212,6 @@ public class LevelTests {
 		Host.Step();
 		Assert.Equal(0, Application.loadedLevel);
 		Assert.Equal(1, Time.timeScale);
+		Assert.Equal(SaveLoad.GetVolume(), AudioListener.volume);
 	}
 }
