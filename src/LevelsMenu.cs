@@ -274,6 +274,10 @@ public class LevelsMenu : MonoBehaviour {
 		} else if (focusLevel > currentNode){
 			bezierTime = 0;
 			velocity = speed;
+		} else {
+			// Clamped onto the level it is on: a step back from the node's start arrives next frame.
+			bezierTime = 0;
+			velocity = -speed;
 		}
 		// Arrows and Play stay blocked until the pointer's arrival handler clears this.
 		movementOff = true;

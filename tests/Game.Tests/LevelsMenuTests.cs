@@ -139,10 +139,14 @@ public class LevelsMenuTests {
 	}
 
 	[Fact]
-	public void AfterTheLastLevelTheFocusStaysOnIt(){
+	public void AfterTheLastLevelTheFocusStaysOnItAndTheButtonsCome(){
 		Open(SaveLoad.numberOfLevels, SaveLoad.numberOfLevels);
 		Host.Run(3);
 		Assert.Equal(Place(12), menu.mapPointer.transform.position);
 		Assert.Equal((Place(12).x + 0) / 2, menu.transform.position.x, 3);
+		Host.Run(0.6f);
+		Click("Back");
+		Host.Run(0.6f);
+		Assert.Equal(0, Application.loadedLevel);
 	}
 }
