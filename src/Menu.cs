@@ -57,7 +57,8 @@ public class Menu : MonoBehaviour {
 			}
 			
 			// Escape (Android back) quits from the main menu but only returns from the level list.
-			if (Input.GetKeyDown(KeyCode.Escape)){
+			// OnGUI runs several times a frame, so the key is taken in the repaint alone, once.
+			if (Input.GetKeyDown(KeyCode.Escape) && Event.current.type == EventType.Repaint){
 				Application.Quit();
 			}
 			break;
@@ -80,7 +81,7 @@ public class Menu : MonoBehaviour {
 				GoToMainMenu();
 			}
 			
-			if (Input.GetKeyDown(KeyCode.Escape)){
+			if (Input.GetKeyDown(KeyCode.Escape) && Event.current.type == EventType.Repaint){
 				GoToMainMenu();
 			}
 			break;

@@ -204,16 +204,25 @@ namespace UnityEngine
 
 	public class GUISkin : Object { }
 
+	// What an OnGUI call is made for: a mouse or key press of the frame, or the repaint.
+	public enum EventType { MouseDown, KeyDown, Repaint }
+
+	public class Event
+	{
+		public static Event current;
+		public EventType type;
+	}
+
 	public static class GUI
 	{
 		public static GUISkin skin;
 
 		public static void DrawTexture(Rect position, Texture2D image) { }
 
-		// True in the frame that mouse button 0 went down inside the rectangle; rows count from the top.
+		// True in the call for mouse button 0 going down inside the rectangle; rows count from the top.
 		public static bool Button(Rect position, string text)
 		{
-			return Input.GetMouseButtonDown(0) && position.Contains(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y));
+			return Event.current.type == EventType.MouseDown && position.Contains(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y));
 		}
 	}
 

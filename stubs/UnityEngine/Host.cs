@@ -107,8 +107,17 @@ namespace UnityEngine
 			}
 			RunStarts();
 			Broadcast("LateUpdate");
-			Broadcast("OnGUI");
+			// OnGUI runs once for each press of the frame, then once to repaint.
+			if (Input.mouseDown) Gui(EventType.MouseDown);
+			foreach (KeyCode key in Input.down) Gui(EventType.KeyDown);
+			Gui(EventType.Repaint);
 			EndOfFrame();
+		}
+
+		static void Gui(EventType type)
+		{
+			Event.current = new Event { type = type };
+			Broadcast("OnGUI");
 		}
 
 		// Steps frames for the given seconds of real time.
