@@ -124,7 +124,8 @@ public class GenerateLevel : MonoBehaviour {
 				int r = Random.Range(0,8); //chance to generate a short track
 				if (r == 0)
 				{
-					shortTracksLeft = (int)(r*difficulty) ;
+					// A fresh draw of 0..7, scaled by difficulty, gives how many short pieces follow.
+					shortTracksLeft = (int)(Random.Range(0,8)*difficulty) ;
 					GenerateNewShortTrack ();
 				} else {
 					GenerateNewTrack ();
@@ -140,7 +141,7 @@ public class GenerateLevel : MonoBehaviour {
 		}
 		
 		// Score is half the distance past x = 15: at x = 215 it shows 100.
-		if (distanceTravelled < transform.position.x-15) {
+		if (distanceTravelled < (transform.position.x-15)*0.5f) {
 			distanceTravelled = (int)((transform.position.x-15)*0.5f);
 		}
 		scoreTextMesh.text = distanceTravelled.ToString();

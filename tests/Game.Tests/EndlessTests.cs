@@ -156,8 +156,19 @@ public class EndlessTests {
 
 		Assert.Equal(100, generator.level);
 		Assert.True(generator.lastNodePosition.x > 5026);
-		Assert.All(pieces.Take(3), p => Assert.True(p.transform.position.x > 4900));
+		Assert.All(pieces.Take(3), p => Assert.True(p.transform.position.x > 4500));
 		Assert.NotNull(GameObject.Find("Jumping(Clone)"));
 		Assert.All(Host.SceneObjects().Where(g => g.name == "Scenery(Clone)"), g => Assert.True(g.transform.position.x >= 4501));
+
+		// At level 100 a short piece starts a series of up to seven more, so far more than one
+		// piece in eight is short.
+		CoasterTrack shortPiece = pieces[3];
+		int shorts = 0;
+		for (int i = 0; i < 200; i++){
+			generator.transform.position = generator.lastNodePosition;
+			Host.Step();
+			if (shortPiece.nodes[shortPiece.GetNodeCount()].transform.position == generator.lastNodePosition) shorts++;
+		}
+		Assert.True(shorts > 200 / 4);
 	}
 }
