@@ -154,7 +154,7 @@ public class Bezier : MonoBehaviour {
 			currentNode.uTable[0] = 0.0f;
 			
 			for (int segNum = 1; segNum <= NUM_CALC_SEGS; segNum++) {
-				float t = ((float)segNum)/((float)NUM_CALC_SEGS);
+				float t = (float)segNum/NUM_CALC_SEGS;
 				
 				loc2 = Interpolate(t, nodeNum);
 				totalLength += Vector3.Distance(loc1, loc2);
@@ -171,7 +171,7 @@ public class Bezier : MonoBehaviour {
 			// reaches 6.
 			for (int segNum = 1; segNum <= NUM_CALC_SEGS; segNum++) {
 				int index = 0;
-				float wantedLength = ((float)segNum) / ((float)NUM_CALC_SEGS) * currentNode.length;
+				float wantedLength = (float)segNum / NUM_CALC_SEGS * currentNode.length;
 				// The last entry is skipped so index+1 stays in range.
 				for (int j = 0; j < lengthTable.Length - 1; j++) {
 					if (lengthTable[j] <= wantedLength) {
@@ -179,7 +179,7 @@ public class Bezier : MonoBehaviour {
 					}
 				}
 				if (lengthTable[index] == wantedLength) {
-					currentNode.uTable[segNum] = ((float)index) / ((float)NUM_CALC_SEGS);
+					currentNode.uTable[segNum] = (float)index / NUM_CALC_SEGS;
 				} else {
 					float lengthBefore = lengthTable[index];
 					float lengthAfter = lengthTable[index+1];
@@ -188,7 +188,7 @@ public class Bezier : MonoBehaviour {
 					float segmentLenth = lengthAfter - lengthBefore;
 					
 					float tInSegment = (wantedLength - lengthBefore) / segmentLenth;
-					currentNode.uTable[segNum] = (((float)index)+tInSegment)/((float)NUM_CALC_SEGS);
+					currentNode.uTable[segNum] = (index+tInSegment)/NUM_CALC_SEGS;
 				}
 			}
 		}

@@ -22,7 +22,7 @@ public class CutsceneCamera : MonoBehaviour {
             )
         );
 		// Keeps the device screen awake while the cutscene plays.
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 	
 	}
 	

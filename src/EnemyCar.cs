@@ -248,7 +248,7 @@ public class EnemyCar : MonoBehaviour {
 		// Once we've found the node index and the point index, we can plan our next move
 		
 		//Get the point in the bezier
-		bezierUnits = newTrack.nodes[beginIndex].length * ((float)pointIndex/(float)newTrack.NUM_CALC_SEGS);
+		bezierUnits = newTrack.nodes[beginIndex].length * ((float)pointIndex/newTrack.NUM_CALC_SEGS);
 		bezierTime = newTrack.nodes[beginIndex].uTable[pointIndex];
 		//Get the number of that node
 		track = newTrack;

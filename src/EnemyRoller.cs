@@ -25,7 +25,7 @@ public class EnemyRoller : MonoBehaviour {
 
 		// The gradient only pushes while the car is on its track, and the speed is then
 		// clamped to -25..25.
-		if (trackGravity != 0 && (int)enemyCar.currentAction == (int)EnemyCar.action.onTrack) {
+		if (trackGravity != 0 && enemyCar.currentAction == EnemyCar.action.onTrack) {
 			float slope = enemyCar.track.GetTangent(enemyCar.bezierTime, enemyCar.currentNode).normalized.y;
 			enemyCar.speed += slope*deltaTime*trackGravity;
 			

@@ -30,7 +30,7 @@ public class InputControl : MonoBehaviour {
 			player.paused = true;
 			Time.timeScale = 0f;
 			// Lets the screen sleep while paused; Resume sets NeverSleep again.
-			Screen.sleepTimeout = (int) SleepTimeout.SystemSetting;			
+			Screen.sleepTimeout = SleepTimeout.SystemSetting;			
 		}
 
 		if (Input.GetMouseButtonDown(0))
@@ -45,8 +45,8 @@ public class InputControl : MonoBehaviour {
 							GameObject.Find("iTween Camera Fade").guiTexture.enabled = true;
 						}
 						pauseMenuGui.SetActive(false);
-						Screen.sleepTimeout = (int) SleepTimeout.NeverSleep;
-						AudioListener.volume = (float)SaveLoad.GetVolume();
+						Screen.sleepTimeout = SleepTimeout.NeverSleep;
+						AudioListener.volume = SaveLoad.GetVolume();
 						Time.timeScale = 1f;
 						player.paused = false;
 						// Tells the car when play restarted.
@@ -58,7 +58,7 @@ public class InputControl : MonoBehaviour {
 						hit.transform.FindChild("ButtonText").renderer.enabled = false;
 						// timeScale and the volume are global and would stay 0 in the loaded scene if
 						// not restored first.
-						AudioListener.volume = (float)SaveLoad.GetVolume();
+						AudioListener.volume = SaveLoad.GetVolume();
 						Time.timeScale = 1f;
 						Application.LoadLevel("MainMenu");
 						break;
@@ -68,7 +68,7 @@ public class InputControl : MonoBehaviour {
 						hit.transform.FindChild("ButtonText").renderer.enabled = false;
 
 						// The pause set the volume to 0, so it is restored before the reload.
-						AudioListener.volume = (float)SaveLoad.GetVolume();
+						AudioListener.volume = SaveLoad.GetVolume();
 						Time.timeScale = 1f;
 						Application.LoadLevel(Application.loadedLevel);
 						break;
