@@ -50,8 +50,6 @@ public class CameraControl : MonoBehaviour {
 
 			currentX = targetX;
 
-			float previousY = targetY - camera.transform.position.y; 
-
 			currentY = targetY;
 			currentZ = targetZ;
 

@@ -106,8 +106,7 @@ public class CoasterCar : MonoBehaviour {
 
 		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
-		Vector3 gravityVec = new Vector3(0,gravity,0);
-		Physics.gravity = gravityVec;
+		Physics.gravity = new Vector3(0,gravity,0);
 		audio.clip = cartMove;
 		
 
@@ -320,9 +319,6 @@ public class CoasterCar : MonoBehaviour {
 	
 	void UpdateOnTrack()
 	{
-		Node nodeOne = track.nodes[currentNode];
-		Node nodeTwo = track.nodes[track.NextNode(currentNode)];
-		
 		float time = Time.deltaTime;
 		float movement = speed*time;
 		bezierUnits += movement;
@@ -350,8 +346,6 @@ public class CoasterCar : MonoBehaviour {
 			currentNode = track.PrevNode(currentNode);
 			bezierUnits += track.nodes[currentNode].length;
 		}
-		
-		nodeOne = track.nodes[currentNode];
 		
 		bezierTime = track.GetBezierTime(currentNode, bezierUnits);
 		
@@ -872,8 +866,7 @@ public class CoasterCar : MonoBehaviour {
 		// makes the approach ease in.
 		if (rotateTime < 1.0f)
 		{	
-			Quaternion q = Quaternion.Lerp(transform.rotation, Quaternion.Euler(new Vector3(0, 0, 25)), rotateTime);
-			transform.rotation = q;
+			transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.Euler(new Vector3(0, 0, 25)), rotateTime);
 		}
 		else
 		{

@@ -135,9 +135,6 @@ public class EnemyCar : MonoBehaviour {
 	}
 	
 	void UpdateOnTrack(){
-		Node node = track.nodes[currentNode];
-		Node nextNode = track.nodes[track.NextNode(currentNode)];
-		
 		float dt = Time.deltaTime;
 		
 		float ds = speed * dt;
@@ -162,7 +159,6 @@ public class EnemyCar : MonoBehaviour {
 			currentNode = track.PrevNode(currentNode);
 			bezierUnits += track.nodes[currentNode].length;
 		}
-		node = track.nodes[currentNode];
 		
 		bezierTime = track.GetBezierTime(currentNode, bezierUnits);
 		Vector3 point = track.Interpolate(bezierTime, currentNode);

@@ -96,7 +96,7 @@ public class GameOver : MonoBehaviour {
 
 
 			// Display Current High Score
-			highScore.text = SaveLoad.GetHighScore().ToString();;
+			highScore.text = SaveLoad.GetHighScore().ToString();
 		}
 	}
 

@@ -246,8 +246,7 @@ public class LevelsMenu : MonoBehaviour {
 				}
 			}
 			// SmoothStep eases the pointer in and out; 0.5 still maps to 0.5.
-			Vector3 pos = track.Interpolate(Mathf.SmoothStep(0, 1, bezierTime), currentNode);
-	        mapPointer.transform.position = pos;
+			mapPointer.transform.position = track.Interpolate(Mathf.SmoothStep(0, 1, bezierTime), currentNode);
 		}
 	}
 	

@@ -26,8 +26,7 @@ public class MoveUpdateDestroy : MonoBehaviour {
 		
 		// Needs totalTime above 0; at 0 it goes straight to the end step.
 		if (time < totalTime) {
-			Vector3 pos = Vector3.Lerp(fromPos,toPos,time/totalTime);
-			transform.localPosition = pos;
+			transform.localPosition = Vector3.Lerp(fromPos,toPos,time/totalTime);
 		}
 		else{
 			// A start mover tells StartLevel it arrived and removes itself; others end the run.

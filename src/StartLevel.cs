@@ -51,8 +51,7 @@ public class StartLevel : MonoBehaviour {
         // Markers start at index 2; slots 0 and 1 stay null, so indices 0 and 1 act as starting
         // positions without markers.
         for (int i = 2; i < midPointTracks.Length; i++) {
-            MidPoint tempMidPoint = (Instantiate(midPointObject, midPointTracks[i].nodes[midPointNodes[i]].transform.position, Quaternion.Euler(new Vector3(270, 180, 0))) as MidPoint);
-            midPointObjects[i] = tempMidPoint;
+            midPointObjects[i] = Instantiate(midPointObject, midPointTracks[i].nodes[midPointNodes[i]].transform.position, Quaternion.Euler(new Vector3(270, 180, 0))) as MidPoint;
         }
         if (midPointReached > 1) {
             midPointObjects[midPointReached].SetReached();
