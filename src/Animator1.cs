@@ -32,8 +32,8 @@ public class Animator1 : MonoBehaviour {
         // The car's script is disabled so only the fall animation moves it.
         mineCart.enabled = false;
         mineCart.animation.Play("CoasterCarFall");
-        foreach (GameObject gameObject in animationObjects) {
-            gameObject.animation.Play();
+        foreach (GameObject animationObject in animationObjects) {
+            animationObject.animation.Play();
         }
 
     }
@@ -72,9 +72,9 @@ public class Animator1 : MonoBehaviour {
     }
 
     void PlayScreamsAudio() {
-        GameObject audio = (GameObject)Instantiate(screamsAudio, mineCart.transform.position, Quaternion.identity);
+        GameObject screamsSound = (GameObject)Instantiate(screamsAudio, mineCart.transform.position, Quaternion.identity);
         // Parented to the cart so the screams follow it as it falls.
-        audio.transform.parent = mineCart.gameObject.transform;
+        screamsSound.transform.parent = mineCart.gameObject.transform;
     }
 
     void PlayVoiceAudio1() {

@@ -185,9 +185,9 @@ public class Bezier : MonoBehaviour {
 					float lengthAfter = lengthTable[index+1];
 					// Zero when two samples coincide, giving NaN; a zero-length segment gives 0/0
 					// here.
-					float segmentLenth = lengthAfter - lengthBefore;
+					float segmentLength = lengthAfter - lengthBefore;
 					
-					float tInSegment = (wantedLength - lengthBefore) / segmentLenth;
+					float tInSegment = (wantedLength - lengthBefore) / segmentLength;
 					currentNode.uTable[segNum] = (index+tInSegment)/NUM_CALC_SEGS;
 				}
 			}

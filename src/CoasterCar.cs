@@ -30,7 +30,7 @@ public class CoasterCar : MonoBehaviour {
 	
 	float rotateSpeed = 540f;
 	
-	CameraControl camera;
+	CameraControl cameraControl;
 	Vector3 cameraSpeed = new Vector3(5f, 5f, 5f);
 	float cameraTotalTime = 5f;
 	public Vector3 cameraCatchup = new Vector3(0,0,0);
@@ -92,7 +92,7 @@ public class CoasterCar : MonoBehaviour {
 	// Use this for initialization
 	void Start ()  {
 		Debug.Log("start");
-		camera = GameObject.FindWithTag("MainCamera").GetComponent<CameraControl>();
+		cameraControl = GameObject.FindWithTag("MainCamera").GetComponent<CameraControl>();
 
 		if (!Generating)
 		{
@@ -233,17 +233,17 @@ public class CoasterCar : MonoBehaviour {
 		{
 			case action.onTrack:
 			{
-				camera.CameraCorrection(GetTargetCamOnTrack());
+				cameraControl.CameraCorrection(GetTargetCamOnTrack());
 				break;
 			}
 			case action.jumping:
 			{
-				camera.CameraCorrection(GetTargetCamInAir());
+				cameraControl.CameraCorrection(GetTargetCamInAir());
 				break;
 			}
 			case action.falling:
 			{
-				camera.CameraCorrection(GetTargetCamInAir());
+				cameraControl.CameraCorrection(GetTargetCamInAir());
 				break;
 			}
 			case action.dying:
@@ -273,17 +273,17 @@ public class CoasterCar : MonoBehaviour {
 		// The camera only follows vertically when the cart leaves a 6-unit band; for example, with
 		// targetY 10, a cart value of 8 pulls it down to 8, 17 pulls it up to 11, and 12 keeps it
 		// at 10.
-		if (transform.position.y + camOffset.y + camLeadTargetY < camera.targetY)
+		if (transform.position.y + camOffset.y + camLeadTargetY < cameraControl.targetY)
 		{
 			y1 = transform.position.y + camOffset.y + camLeadTargetY;
 		}
-		else if (transform.position.y + camOffset.y + camLeadTargetY - 6 > camera.targetY)
+		else if (transform.position.y + camOffset.y + camLeadTargetY - 6 > cameraControl.targetY)
 		{
 			y1 = (transform.position.y + camOffset.y + camLeadTargetY) - 6;
 		}
 		else
 		{
-			y1 = camera.targetY;
+			y1 = cameraControl.targetY;
 		}
 		return new Vector3(x1, y1, z1);
 	}
@@ -673,7 +673,7 @@ public class CoasterCar : MonoBehaviour {
 		{
 			braking = false;
 			audio.Play ();
-			camera.CameraCorrection(GetTargetCamOnTrack(), camera.defaultCameraRotation, 0.5f);
+			cameraControl.CameraCorrection(GetTargetCamOnTrack(), cameraControl.defaultCameraRotation, 0.5f);
 		}
 		boy.Land();
 		girl.Land();
@@ -723,7 +723,7 @@ public class CoasterCar : MonoBehaviour {
 		
 		if (!autoControl)
 		{
-			camera.CameraCorrection(GetTargetCamInAir(), camera.defaultCameraRotation, 0.5f);
+			cameraControl.CameraCorrection(GetTargetCamInAir(), cameraControl.defaultCameraRotation, 0.5f);
 		}
 		smoke.emissionRate = 0;
 		
@@ -777,7 +777,7 @@ public class CoasterCar : MonoBehaviour {
 		
 		rotateTime = 0;
 		
-		camera.CameraCorrection(GetTargetCamInAir(), camera.defaultCameraRotation, 0.5f);
+		cameraControl.CameraCorrection(GetTargetCamInAir(), cameraControl.defaultCameraRotation, 0.5f);
 		smoke.emissionRate = 0;
 	}
 	
@@ -901,6 +901,6 @@ public class CoasterCar : MonoBehaviour {
 				break;
 			}
 		}
-		camera.CameraCorrection(newTarget, camera.defaultCameraRotation, newTime);
+		cameraControl.CameraCorrection(newTarget, cameraControl.defaultCameraRotation, newTime);
 	}
 }

@@ -101,15 +101,15 @@ public class LevelsMenu : MonoBehaviour {
 			);
 			
 			GameObject levelInfo = GameObject.Find("LevelInfo");
-			PassToLevelMenu script = levelInfo.GetComponent<PassToLevelMenu>();
+			PassToLevelMenu levelData = levelInfo.GetComponent<PassToLevelMenu>();
 			
 			// currentLevel counts from 1, focus indices from 0.
-			focusLevel = script.currentLevel - 1;
+			focusLevel = levelData.currentLevel - 1;
 			
 
 			// Hides the newest level and its track so ActivateNewLevel can reveal them with an
 			// effect. Needs highestActiveButton of at least 1.
-			if (script.newLevelReached == true){
+			if (levelData.newLevelReached == true){
 				levels[highestActiveButton].gameObject.SetActive(false);
 				track.nodes[highestActiveButton-1].gameObject.SetActive(false);
 				
@@ -433,10 +433,10 @@ public class LevelsMenu : MonoBehaviour {
 				"oncompleteparams", focusLevel+1
 			)
 		);
-		GameObject audio1 = Instantiate(audioEnterLevel, transform.position, Quaternion.identity) as GameObject;
+		GameObject enterLevelSFX = Instantiate(audioEnterLevel, transform.position, Quaternion.identity) as GameObject;
 		// Survives the scene change so the entry sound finishes; it is then destroyed after the
 		// clip's length.
-		DontDestroyOnLoad(audio1);
-		Destroy(audio1, audio1.audio.clip.length);
+		DontDestroyOnLoad(enterLevelSFX);
+		Destroy(enterLevelSFX, enterLevelSFX.audio.clip.length);
 	}
 }

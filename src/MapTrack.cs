@@ -34,13 +34,13 @@ public class MapTrack : Bezier {
 		// Each node object gets its own mesh for its segment, so nodes can be shown or hidden one
 		// by one.
 		for (int iNode = 0; iNode < GetNodeCount(); iNode++) {
-			GameObject object1 = nodes[iNode].gameObject;
-			object1.AddComponent<MeshFilter>();
-			object1.AddComponent<MeshRenderer>();
+			GameObject nodeObject = nodes[iNode].gameObject;
+			nodeObject.AddComponent<MeshFilter>();
+			nodeObject.AddComponent<MeshRenderer>();
 			
-			Mesh trackMesh = object1.GetComponent<MeshFilter>().mesh;
+			Mesh trackMesh = nodeObject.GetComponent<MeshFilter>().mesh;
 			
-			MeshRenderer render = object1.GetComponent<MeshRenderer>();
+			MeshRenderer render = nodeObject.GetComponent<MeshRenderer>();
 			
 			List<Vector3> vertices = new List<Vector3>();
 			List<int> triangles = new List<int>();
@@ -78,9 +78,9 @@ public class MapTrack : Bezier {
 				
 		for (int j = 0; j <= numDrawSegments; j++) {
 
-			float timeMasked = (endT - startT);
+			float timeRange = (endT - startT);
 			// With numDrawSegments 10 and range 0..1, t runs 0, 0.1 … 1, giving 11 cross-sections.
-			float t = startT +  timeMasked * (j * (1.0f/(numDrawSegments)));
+			float t = startT +  timeRange * (j * (1.0f/(numDrawSegments)));
 
 			// this interpolated point is the center of the cross-section
 			Vector3 interpPoint = Interpolate(t, iNode);

@@ -9,7 +9,7 @@ public class StartLevel : MonoBehaviour {
     private GameObject tapToStart;
     private GameObject camMoveTo;
     public bool readyToStart = false;
-    private CameraControl camera;
+    private CameraControl cameraControl;
     private Ray ray;
     private RaycastHit hit;
     public CoasterTrack[] midPointTracks;
@@ -30,7 +30,7 @@ public class StartLevel : MonoBehaviour {
 
     // Use this for initialization
     void Start() {
-        camera = GameObject.FindWithTag("MainCamera").GetComponent<CameraControl>();
+        cameraControl = GameObject.FindWithTag("MainCamera").GetComponent<CameraControl>();
         tapToStart = GameObject.Find("TapToStart");
         player = GameObject.FindWithTag("Player").GetComponent<CoasterCar>();
         minTrackSpeed = player.minTrackSpeed;
@@ -73,9 +73,9 @@ public class StartLevel : MonoBehaviour {
             collider.enabled = false;
             player.Brake();
             Vector3 offset = new Vector3(player.transform.position.x, player.transform.position.y + player.camOffset.y, player.camOffset.z * 0.75f);
-            camera.transform.position = new Vector3(offset.x - 3, offset.y + 3, offset.z);
-            camera.transform.rotation = camera.defaultCameraRotation;
-            camera.CameraCorrection(offset, camera.defaultCameraRotation, 1.5f);
+            cameraControl.transform.position = new Vector3(offset.x - 3, offset.y + 3, offset.z);
+            cameraControl.transform.rotation = cameraControl.defaultCameraRotation;
+            cameraControl.CameraCorrection(offset, cameraControl.defaultCameraRotation, 1.5f);
         }
         else {
             iTween.CameraFadeAdd();
@@ -86,7 +86,7 @@ public class StartLevel : MonoBehaviour {
             }
 
             camMoveTo = transform.FindChild("CamMoveTo").gameObject;
-            camera.CameraCorrection(camMoveTo.transform.position, camMoveTo.transform.rotation, 5.0f);
+            cameraControl.CameraCorrection(camMoveTo.transform.position, camMoveTo.transform.rotation, 5.0f);
             // During the intro both limits are pinned to startTrackSpeed, giving a fixed speed
             // until the player taps.
             player.minTrackSpeed = startTrackSpeed;
@@ -101,7 +101,7 @@ public class StartLevel : MonoBehaviour {
             // The prompt must be hit by a physics raycast, so TapToStart needs a collider.
             if (Physics.Raycast(ray, out hit)) {
                 if (hit.transform.name == "TapToStart") {
-                    camera.CameraCorrection(player.GetTargetCamOnTrack(), camera.defaultCameraRotation, 1.0f);
+                    cameraControl.CameraCorrection(player.GetTargetCamOnTrack(), cameraControl.defaultCameraRotation, 1.0f);
                     player.autoControl = false;
                     player.minTrackSpeed = this.minTrackSpeed;
                     player.maxTrackSpeed = this.maxTrackSpeed;

@@ -19,13 +19,13 @@ public class StaticEnemy : MonoBehaviour {
 		if (trigger.gameObject.GetComponent<CoasterCar>() != null) {
             CoasterCar player = trigger.gameObject.GetComponent<CoasterCar>();
 
-            float foo;
+            float hitDirectionZ;
             // Hit from behind or above gives a negative spin, otherwise positive; with speed 10
             // the z value is -120 or 120.
             if (transform.position.x < player.transform.position.x || transform.position.y < player.transform.position.y) {
-                foo = player.speed * -player.speed - 20;
+                hitDirectionZ = player.speed * -player.speed - 20;
             }
-            else foo = player.speed * player.speed + 20;
+            else hitDirectionZ = player.speed * player.speed + 20;
 
             // Only if this obstacle has no sound of its own does the cart play its hit audio.
             bool delegateAudio = true;
@@ -37,7 +37,7 @@ public class StaticEnemy : MonoBehaviour {
                 Destroy(sound, sound.audio.clip.length);
             }
 
-            player.Hit(new Vector3(player.speed * 0.5f, 16, -2), new Vector3(0, 0, foo), delegateAudio);
+            player.Hit(new Vector3(player.speed * 0.5f, 16, -2), new Vector3(0, 0, hitDirectionZ), delegateAudio);
                         
             if (hitEffect != null) {
                 if (hitEffectAtCart)
@@ -47,9 +47,9 @@ public class StaticEnemy : MonoBehaviour {
             }
         }
 		else if(trigger.gameObject.GetComponent<EnemyCar>() != null) {
-			EnemyCar tempEnemyCar = trigger.gameObject.GetComponent<EnemyCar>();
+			EnemyCar enemyCar = trigger.gameObject.GetComponent<EnemyCar>();
 			// Enemy cars bounce back by reversing their speed.
-			tempEnemyCar.speed = -tempEnemyCar.speed;
+			enemyCar.speed = -enemyCar.speed;
 		}
 	}
 }
