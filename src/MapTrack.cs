@@ -169,7 +169,7 @@ public class MapTrack : Bezier {
 				// rotate the tangent 90 degrees
 				Vector3 normal = new Vector3(tangent.y, -tangent.x, tangent.z);
 				
-				Quaternion rot = Quaternion.Euler(0, 0, (180.0f/Mathf.PI)*( Mathf.Atan2(tangent.y, tangent.x)));
+				Quaternion rot = Quaternion.Euler(0, 0, Mathf.Rad2Deg*Mathf.Atan2(tangent.y, tangent.x));
 				// Sleepers are nudged along the normal by sleeperOffset so they sit under the
 				// rail.
 				Transform sleeper = (Transform) Instantiate(Sleeper, pos + normal * sleeperOffset * 1, rot);
